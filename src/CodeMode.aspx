@@ -1,0 +1,2 @@
+<%@ Page AutoEventWireup="false" Inherits="csADOSnippet.CodeMode" %>
+<asp:DataGrid id="DataGrid1" runat="server" />

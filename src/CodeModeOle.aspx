@@ -1,0 +1,2 @@
+<%@ Page AutoEventWireup="false" Inherits="csADOSnippet.CodeModeOle" %>
+<asp:DataGrid id="DataGrid1" runat="server" />
