@@ -67,12 +67,13 @@ namespace csADOSnippet
 
 			//Add the Record to the File
 			DataRow myRecord = ds.Tables["Contacts"].NewRow();
-			// Same fixed key as the OLE DB page, so repeated loads insert a duplicate ContactID.
+			// Same fixed key as the OLE DB page, so it is added only while the table lacks it.
 			myRecord["ContactID"] = 42;
 			myRecord["FirstName"] = "Pat";
 			myRecord["LastName"] = "Example";
 			myRecord["WorkPhone"] = "(000) 555-0100";
-			ds.Tables["Contacts"].Rows.Add(myRecord);
+			if (ds.Tables["Contacts"].Select("ContactID = 42").Length == 0)
+				ds.Tables["Contacts"].Rows.Add(myRecord);
 
 			//Persist Dataset Values
 			da.Update(ds.Tables["Contacts"]);

@@ -69,13 +69,13 @@ namespace csADOSnippet
 
 			// Add the record to the file
 			DataRow myRecord = ds.Tables["Contacts"].NewRow();
-			// ContactID is fixed, so every load adds the same key again; a unique key in the table
-			// makes Update throw on any later request.
+			// ContactID is fixed, so the record is added only while the table lacks it.
 			myRecord["ContactID"] = 42;
 			myRecord["FirstName"] = "Pat";
 			myRecord["LastName"] = "Example";
 			myRecord["WorkPhone"] = "(000) 555-0100";
-			ds.Tables["Contacts"].Rows.Add(myRecord);
+			if (ds.Tables["Contacts"].Select("ContactID = 42").Length == 0)
+				ds.Tables["Contacts"].Rows.Add(myRecord);
 
 			// Persist dataset values
 			da.Update(ds.Tables["Contacts"]);

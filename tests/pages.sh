@@ -1,12 +1,12 @@
 #!/bin/bash
-# Each load of a page must show, and leave in its data file, the rows the file held and one more sample contact
+# Each load of a page must show, and leave in its data file, the rows the file held with the sample contact once
 failed=0
 for page in CodeMode.aspx:stubs/Contacts.db CodeModeOle.aspx:src/Contacts.mdb
 do
 	rows="sqlite3 -header ${page#*:}"
 	for load in 1 2
 	do
-		expected="$($rows 'select * from Contacts')
+		expected="$($rows 'select * from Contacts' | grep -v '^42|')
 42|Pat|Example|(000) 555-0100"
 		grid=$(curl -s 127.0.0.1:8080/${page%:*} | grep -o '<td>.*</td>' | sed 's#</td><td>#|#g; s#</*td>##g')
 		[ "$grid" = "$expected" ] && [ "$($rows 'select * from Contacts')" = "$expected" ] ||
