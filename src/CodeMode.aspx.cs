@@ -54,12 +54,12 @@ namespace csADOSnippet
 				"select * from Contacts",conn);
 
 			DataSet ds = new DataSet();
-			// The grid is bound here and bound again after Update, so this first binding gets
-			// replaced by the second one.
 			da.Fill(ds,"Contacts");
 
 			//Bind the datagrid to a dataview
 			DataGrid1.DataSource = ds.Tables["Contacts"].DefaultView;
+			// The grid is bound here and bound again after Update, so this first binding gets
+			// replaced by the second one.
 			DataGrid1.DataBind();
 
          //Create your Command Builder to automate your Insert, Update, Delete        
