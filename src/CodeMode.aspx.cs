@@ -11,7 +11,7 @@ using System.Data.SqlClient;
 namespace csADOSnippet
 {
 	/// <summary>
-	/// SQL Server version of the same page: fill, insert one sample row, save, and bind.
+	/// SQL Server version of the OLE DB page: fill, insert one sample row, save, and bind.
 	/// </summary>
 	public class CodeMode : System.Web.UI.Page
 	{
