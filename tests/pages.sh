@@ -3,13 +3,13 @@
 failed=0
 for page in CodeMode.aspx:stubs/Contacts.db CodeModeOle.aspx:src/Contacts.mdb
 do
-	rows="sqlite3 -header ${page#*:}"
+	query="sqlite3 -header ${page#*:}"
 	for load in 1 2
 	do
-		expected="$($rows 'select * from Contacts' | grep -v '^42|')
+		expected="$($query 'select * from Contacts' | grep -v '^42|')
 42|Pat|Example|(000) 555-0100"
 		grid=$(curl -s 127.0.0.1:8080/${page%:*} | grep -o '<td>.*</td>' | sed 's#</td><td>#|#g; s#</*td>##g')
-		[ "$grid" = "$expected" ] && [ "$($rows 'select * from Contacts')" = "$expected" ] ||
+		[ "$grid" = "$expected" ] && [ "$($query 'select * from Contacts')" = "$expected" ] ||
 			{ echo "FAIL: load $load of ${page%:*}"; failed=$((failed + 1)); break; }
 	done
 done
